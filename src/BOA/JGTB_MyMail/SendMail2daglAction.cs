@@ -5,8 +5,6 @@ using System.Diagnostics;
 using DBclass;
 using System.Data.SqlClient;
 using System.Data;
-using gov.ixmenix.desktop.login;
-using gov.ixmenix.desktop.Utils;
 
 namespace MyMail
 {
