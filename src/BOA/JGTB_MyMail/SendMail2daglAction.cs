@@ -35,12 +35,12 @@ namespace MyMail
                 {
                     string receiver = ds.Tables[0].Rows[i]["ur_id"].ToString();
                     param1 = "30;" + receiver;
-                    string[] fse = param2.ToString().Split(new char[] { ';' });
-                    Debug.Print("ur_SendMail 1," + param1.Replace(';', ',') + ",'" + fse[0] + "','" + fse[1] + "'");
+                    string[] mail = param2.ToString().Split(new char[] { ';' });
+                    Debug.Print("ur_SendMail 1," + param1.Replace(';', ',') + ",'" + mail[0] + "','" + mail[1] + "'");
                     SqlCommand cmd = new SqlCommand("ur_SendMail 1,30,@receiver,@subject,@content");
                     cmd.Parameters.AddWithValue("@receiver", receiver);
-                    cmd.Parameters.AddWithValue("@subject", fse[0]);
-                    cmd.Parameters.AddWithValue("@content", fse[1]);
+                    cmd.Parameters.AddWithValue("@subject", mail[0]);
+                    cmd.Parameters.AddWithValue("@content", mail[1]);
                     if (this.ExecuteSql(cmd) < 0)
                         return false;
                 }
