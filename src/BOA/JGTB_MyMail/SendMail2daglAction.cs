@@ -10,7 +10,7 @@ namespace MyMail
 {
     class SendMail2daglAction:DBclass.DBclass, IAction, IPlugin
     {
-        private SqlConnection Conn = new SqlConnection(gov.ixmenix.desktop.App.Connect["Business"].ToString());
+        private SqlConnection Conn = new SqlConnection(App.Connect["Business"].ToString());
 
         protected override   SqlConnection pmyConn
         {

@@ -10,7 +10,7 @@ namespace MyMail
 {
     class SendMail2jbrAction:DBclass.DBclass, IAction, IPlugin
     {
-        private SqlConnection Conn = new SqlConnection(gov.ixmenix.desktop.App.Connect["Business"].ToString());
+        private SqlConnection Conn = new SqlConnection(App.Connect["Business"].ToString());
 
         protected override   SqlConnection pmyConn
         {
@@ -27,7 +27,7 @@ namespace MyMail
                 return false;
 
 
-            string[] item = param1.ToString().Split(new char[] { ';' });
+            string[] item = param1.Split(new char[] { ';' });
             if (item.Length <= 1)
                 return false;
 
